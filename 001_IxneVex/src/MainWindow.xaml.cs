@@ -13,6 +13,7 @@ using Microsoft.Win32;
 
 using System.Threading;
 using System.Management;
+using DbgLib;
 
 
 namespace IxneVex
@@ -209,16 +210,16 @@ namespace IxneVex
             // constructor, so the window does not appear until these steps and the 500 ms pause
             // complete.
             Common.DeleteToolAndLibFile();
-            DbgLib.WriteLine("UnPackFilesToTemp========Start======");
+            AswmEntDebug.WriteLine("UnPackFilesToTemp========Start======");
             Common.UnPackFilesToTemp();
-            DbgLib.WriteLine("UnPackFilesToTemp=========End=======");
+            AswmEntDebug.WriteLine("UnPackFilesToTemp=========End=======");
             // Fixed 500 ms pause between unpacking and driver setup; it blocks the UI thread and
             // gives no guarantee that the unpacked files are ready.
             System.Threading.Thread.Sleep(500);
 
-            DbgLib.WriteLine("InitSetupDriver==========Start======");
+            AswmEntDebug.WriteLine("InitSetupDriver==========Start======");
             BIOS.InitSetupDriver();
-            DbgLib.WriteLine("InitSetupDriver===========End=======");
+            AswmEntDebug.WriteLine("InitSetupDriver===========End=======");
 
             string NetVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
             lbl_version.Content = "V" + NetVersion;

@@ -9,18 +9,10 @@ using System.Diagnostics;
 using System.Security.Principal;
 using IxneVex.Properties;
 using System.Threading;
+using DbgLib;
 
 namespace IxneVex.Model
 {
-    public enum DebugSource
-    {
-        ClinetAgent,
-        MainServer,
-        NotDefine,
-        PreloaderService,
-        WatchDog
-    }
-
     internal class Common
     {
         #region Paths
@@ -34,7 +26,7 @@ namespace IxneVex.Model
         /// zip工具放到暫存資料夾
         /// </summary>
         private static string strServerMBUpdater = strTempDirectory + @"\ServerMBUpdater.zip";
-        private static string strChangeLogo = strTempDirectory + @"\ChangeLogo.exe";
+        public static string strChangeLogo = strTempDirectory + @"\ChangeLogo.exe";
 
         /// <summary>
         /// Win8Driver Path
@@ -66,8 +58,8 @@ namespace IxneVex.Model
 
             if (!File.Exists(strServerMBUpdater))
             {
-                DbgLib.WriteLine("UnCompressWinFlashZipTolTemp:: Not found the WinFlash zip ", DebugSource.ClinetAgent);
-                DbgLib.WriteLine("UnCompressWinFlashZipTolTemp:: UnPackFilesToTemp again!!!!", DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine("UnCompressWinFlashZipTolTemp:: Not found the WinFlash zip ", DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine("UnCompressWinFlashZipTolTemp:: UnPackFilesToTemp again!!!!", DebugSource.ClinetAgent);
                 // UnPackFilesToTemp calls back into this method. If rewriting the zip fails, the
                 // open below throws and false is returned.
                 UnPackFilesToTemp();
@@ -117,7 +109,7 @@ namespace IxneVex.Model
             catch (Exception ex)
             {
 
-                DbgLib.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
                 return false;
             }
 
@@ -166,7 +158,7 @@ namespace IxneVex.Model
             }
             catch (Exception ex)
             {
-                DbgLib.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
             }
         }
 
@@ -190,7 +182,7 @@ namespace IxneVex.Model
             }
             catch (Exception ex)
             {
-                DbgLib.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
             }
         }
 
@@ -220,7 +212,7 @@ namespace IxneVex.Model
                 }
                 catch (Exception ex)
                 {
-                    DbgLib.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
+                    AswmEntDebug.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
 
                     strBaseBoardProductName = string.Empty;
                 }
