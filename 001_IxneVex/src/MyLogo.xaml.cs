@@ -61,8 +61,9 @@ namespace IxneVex
             if (openFileDialog.ShowDialog() == true)
             {
                 txt_PathLogo.Text = openFileDialog.FileName;
-                ReSizeAs800600BMP(txt_PathLogo.Text);
+                // Set first, so that a picture that fails to load clears it again.
                 bHaveSelLogo = true;
+                ReSizeAs800600BMP(txt_PathLogo.Text);
             }
             if (bHaveSelBIOS && bHaveSelLogo)
             {
@@ -107,7 +108,7 @@ namespace IxneVex
             try
             {
                 img_LogoPreview.Source = null;
-                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.Open(path, System.IO.FileMode.Open)))
+                using (System.IO.BinaryReader binaryReader = new System.IO.BinaryReader(System.IO.File.OpenRead(path)))
                 {
                     System.IO.FileInfo fileInfo = new System.IO.FileInfo(path);
                     byte[] bytes = binaryReader.ReadBytes((int)fileInfo.Length);
@@ -186,6 +187,10 @@ namespace IxneVex
             catch (Exception e)
             {
                 Console.WriteLine(e.StackTrace);
+                // The logo file would be stale or missing, so the picture is not taken.
+                bHaveSelLogo = false;
+                btn_UpdateLogo.Visibility = System.Windows.Visibility.Hidden;
+                txt_Message.Text = "Load logo image fail!\nPlease check the image format! or use another image file.";
             }
         }
 

@@ -166,6 +166,14 @@ namespace IxneVex
                                 }
                                 else
                                 {
+                                    // A file loaded earlier with SystemFlag 6 left the auto option
+                                    // forced on and hidden; a normal file gives the choice back.
+                                    if (this.IsSecurityUpdate)
+                                    {
+                                        this.IsSecurityUpdate = false;
+                                        this.chk_AutoRebbot.IsChecked = false;
+                                        this.chk_AutoRebbot.Visibility = Visibility.Visible;
+                                    }
                                     chk_AutoRebbot.IsEnabled = true;
                                     txt_Message.Text = "Please click the Flash button to start the BIOS Flash operation.";
                                 }
@@ -232,14 +240,15 @@ namespace IxneVex
                     {
                         this.btn_FlashBIOS.Visibility = Visibility.Collapsed;
                         // Exit code 0 is success, and 6 reports that flashing happens after
-                        // shutdown. Any other code shows its hex value and its message.
+                        // shutdown; a security update takes both as success. Any other code shows
+                        // its hex value and its message.
                         BusyIndicator_Update.BusyContent = (lExitCode == 0) ? "Flash Successfully!" : ((lExitCode == 6) ? ("Flash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashRetunMessage(lExitCode)));
                         if (IsSecurityUpdate)
                         {
-                            txt_Message.Text = (lExitCode == 0) ? ("Flash Successfully!\nFlash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashRetunMessage(lExitCode));
+                            txt_Message.Text = (lExitCode == 0 || lExitCode == 6) ? ("Flash Successfully!\nFlash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashRetunMessage(lExitCode));
                             BusyIndicator_Update.IsBusy = false;
                             System.Threading.Thread.Sleep(500);
-                            if (lExitCode == 0)
+                            if (lExitCode == 0 || lExitCode == 6)
                                 if ((bool)chk_AutoRebbot.IsChecked)
                                 {
                                     // -s shuts down, -f forces applications closed, and -t 0 skips

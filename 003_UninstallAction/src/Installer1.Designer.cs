@@ -21,7 +21,7 @@ namespace UninstallAction
         void AfterUninstallEventHandler(object sender,
         System.Configuration.Install.InstallEventArgs e)
         {
-            Process.Start(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86) + @"\BRIVERIA\BRIVERIA Update\DetectDriver.exe");
+            Process.Start(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86) + @"\BRIVERIA\BRIVERIA Update\DetectDriver.exe")?.Dispose();
         }
 
         /// <summary>

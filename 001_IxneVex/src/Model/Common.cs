@@ -126,6 +126,7 @@ namespace IxneVex.Model
             zipFile.CompressionLevel = CompressionLevel.Level1;
             zipFile.AddFile(path);
             zipFile.Save(strTempZipLogo);
+            zipFile.Dispose();
             FileInfo fileInfo = new FileInfo(strTempZipLogo);
             // Math.Pow makes this a double division and the cast truncates, so 1536 bytes gives 1
             // KB and anything under 1024 bytes gives 0.
@@ -215,6 +216,11 @@ namespace IxneVex.Model
                     AswmEntDebug.WriteLine(ex.StackTrace.ToString(), DebugSource.ClinetAgent);
 
                     strBaseBoardProductName = string.Empty;
+                }
+                finally
+                {
+                    if (bios != null)
+                        bios.Dispose();
                 }
                 return strBaseBoardProductName;
             }
