@@ -47,11 +47,13 @@ namespace IxneVex.Model
             {
                 info.ModelName = Common.ModelName_TypeII_BaseBoardProductName;
                 using (ManagementObjectSearcher bios = new ManagementObjectSearcher("SELECT SMBIOSBIOSVersion, ReleaseDate FROM Win32_BIOS"))
+                using (ManagementObjectCollection results = bios.Get())
                 {
-                    foreach (ManagementObject mo in bios.Get())
+                    foreach (ManagementObject mo in results)
                     {
                         info.Version = Convert.ToString(mo["SMBIOSBIOSVersion"]);
                         info.ReleaseDate = ManagementDateTimeConverter.ToDateTime(Convert.ToString(mo["ReleaseDate"])).ToString("MM/dd/yyyy");
+                        mo.Dispose();
                     }
                 }
                 return true;

@@ -197,16 +197,19 @@ namespace IxneVex.Model
                 string strBaseBoardProductName = string.Empty;
 
                 ManagementObjectSearcher bios = null;
+                ManagementObjectCollection results = null;
 
                 try
                 {
                     bios = new ManagementObjectSearcher("SELECT Product FROM Win32_BaseBoard");
 
-                    foreach (ManagementObject mo in bios.Get())
+                    results = bios.Get();
+                    foreach (ManagementObject mo in results)
                     {
                         // When several boards are returned, the last one's product wins. With
                         // none, the name stays empty.
                         strBaseBoardProductName = Convert.ToString(mo["Product"]);
+                        mo.Dispose();
                     }
 
 
@@ -219,6 +222,8 @@ namespace IxneVex.Model
                 }
                 finally
                 {
+                    if (results != null)
+                        results.Dispose();
                     if (bios != null)
                         bios.Dispose();
                 }
