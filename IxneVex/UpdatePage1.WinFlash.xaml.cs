@@ -195,7 +195,7 @@ namespace IxneVex
                 this.btn_FlashBIOS.Visibility = Visibility.Hidden;
                 BusyIndicator_Update.BusyContent = lExitCode == 0 ? "Flash Successfully!" :
                     lExitCode == 6 ? "Flash will be started after system shutdown."
-                    : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashRetunMessage(lExitCode);
+                    : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashReturnMessage(lExitCode);
 
                 // Security updates succeed with 6 and shut down (-s); others succeed with 0 and
                 // reboot (-r). -f closes apps without prompting and -t 0 removes the delay.
@@ -203,7 +203,7 @@ namespace IxneVex
                 {
                     this.txt_Message.Text = lExitCode == 6
                                             ? "Flash will be started after system shutdown."
-                                            : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashRetunMessage(lExitCode);
+                                            : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashReturnMessage(lExitCode);
                     BusyIndicator_Update.IsBusy = false;
                     // Half-second pause on the UI thread before any shutdown or reboot.
                     Thread.Sleep(500);
@@ -217,7 +217,7 @@ namespace IxneVex
                 else
                 {
                     this.txt_Message.Text = lExitCode == 0 ? "Flash Successfully!\nPlease remember to reboot the system."
-                                            : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashRetunMessage(lExitCode);
+                                            : "Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + BIOS.GetWinFlashReturnMessage(lExitCode);
                     BusyIndicator_Update.IsBusy = false;
                     Thread.Sleep(500);
                     if (lExitCode == 0)

@@ -70,7 +70,7 @@ namespace IxneVex.Model
         /// fields come from what the tool prints, CheckStatus from its exit code. Returns false only
         /// when the check could not be run.
         /// </summary>
-        public static bool getBiosInfoSeverMBUpdater(string path, ref BIOSInfo info)
+        public static bool getBiosInfoServerMBUpdater(string path, ref BIOSInfo info)
         {
             try
             {
@@ -122,7 +122,7 @@ namespace IxneVex.Model
         /// <summary>
         /// The message for an exit code of ServerMBUpdater.
         /// </summary>
-        public static string GetWinFlashRetunMessage(uint code)
+        public static string GetWinFlashReturnMessage(uint code)
         {
             switch (code)
             {

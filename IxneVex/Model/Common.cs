@@ -50,7 +50,7 @@ namespace IxneVex.Model
         /// Extracts the bundled updater zip into the temporary folder. Returns true only after
         /// every entry is written, and returns false on any logged exception.
         /// </summary>
-        private static bool UnCompressWinFlashZipTolTemp()
+        private static bool UnCompressWinFlashZipToTemp()
         {
             string strWinFlashExe = string.Empty;
             string strExePath = string.Empty;
@@ -58,8 +58,8 @@ namespace IxneVex.Model
 
             if (!File.Exists(strServerMBUpdater))
             {
-                AswmEntDebug.WriteLine("UnCompressWinFlashZipTolTemp:: Not found the WinFlash zip ", DebugSource.ClinetAgent);
-                AswmEntDebug.WriteLine("UnCompressWinFlashZipTolTemp:: UnPackFilesToTemp again!!!!", DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine("UnCompressWinFlashZipToTemp:: Not found the WinFlash zip ", DebugSource.ClinetAgent);
+                AswmEntDebug.WriteLine("UnCompressWinFlashZipToTemp:: UnPackFilesToTemp again!!!!", DebugSource.ClinetAgent);
                 // UnPackFilesToTemp calls back into this method. If rewriting the zip fails, the
                 // open below throws and false is returned.
                 UnPackFilesToTemp();
@@ -155,7 +155,7 @@ namespace IxneVex.Model
                 File.WriteAllBytes(strServerMBUpdater, IxneVex.Properties.Resources.ServerMBUpdater);
                 File.WriteAllBytes(strChangeLogo, Resources.ChangeLogo);
                 System.Threading.Thread.Sleep(800);
-                UnCompressWinFlashZipTolTemp();
+                UnCompressWinFlashZipToTemp();
             }
             catch (Exception ex)
             {

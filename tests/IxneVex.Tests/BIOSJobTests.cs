@@ -48,7 +48,7 @@ namespace IxneVex.Tests
         public void LoadingAGoodCapsuleGivesItsFieldsAndStatusZero()
         {
             var info = new BIOS.BIOSInfo();
-            Assert.True(BIOS.getBiosInfoSeverMBUpdater(Capsule("good.cap", Good), ref info));
+            Assert.True(BIOS.getBiosInfoServerMBUpdater(Capsule("good.cap", Good), ref info));
             Assert.Equal(0u, info.CheckStatus);
             Assert.Equal("Z11PA-D8", info.ModelName);
             Assert.Equal("0601", info.Version);
@@ -61,10 +61,10 @@ namespace IxneVex.Tests
         public void LoadingAMalformedCapsuleGivesItsStatusAndMessage()
         {
             var info = new BIOS.BIOSInfo();
-            Assert.True(BIOS.getBiosInfoSeverMBUpdater(Capsule("bad.cap", "ModelName=Z11PA-D8\nSystemFlag=x\n"), ref info));
+            Assert.True(BIOS.getBiosInfoServerMBUpdater(Capsule("bad.cap", "ModelName=Z11PA-D8\nSystemFlag=x\n"), ref info));
             Assert.Equal(2u, info.CheckStatus);
-            Assert.Equal("The BIOS file is not a valid capsule.", BIOS.GetWinFlashRetunMessage(info.CheckStatus));
-            Assert.Equal("Unknown error.", BIOS.GetWinFlashRetunMessage(9999));
+            Assert.Equal("The BIOS file is not a valid capsule.", BIOS.GetWinFlashReturnMessage(info.CheckStatus));
+            Assert.Equal("Unknown error.", BIOS.GetWinFlashReturnMessage(9999));
         }
 
         [Fact]
@@ -80,7 +80,7 @@ namespace IxneVex.Tests
             Common.DeleteToolAndLibFile();
 
             var info = new BIOS.BIOSInfo();
-            Assert.False(BIOS.getBiosInfoSeverMBUpdater(path, ref info));
+            Assert.False(BIOS.getBiosInfoServerMBUpdater(path, ref info));
             Assert.Equal(9999u, BIOS.BIOSFlash_ServerMBUpdater(path));
         }
 
