@@ -118,12 +118,12 @@ namespace IxneVex
                 // Copied to a local so the worker never reads the TextBox off the UI thread.
                 string biosPath = this.txt_Path.Text;
                 Boolean success = false ;
-                @bgWorker.DoWork += (o, ea) =>
+                bgWorker.DoWork += (o, ea) =>
                 {
                     success = BIOS.getFilePEBiosInfo(biosPath, ref info);
                 };
 
-                @bgWorker.RunWorkerCompleted += (o, ea) =>
+                bgWorker.RunWorkerCompleted += (o, ea) =>
                 {
                     if (success)
                     {

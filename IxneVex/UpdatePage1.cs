@@ -190,7 +190,7 @@ namespace IxneVex
                                 chk_AutoRebbot.IsEnabled = false;
                                 // The status is shown in lowercase hex, so a status of 255 appears
                                 // as "(ff)".
-                                txt_Message.Text = "Load BIOS File Fail! (" + Convert.ToString(Convert.ToInt64(info.CheckStatus), 16) + ")\n" + GetWinFlashReturnMessage(info.CheckStatus);
+                                txt_Message.Text = "Load BIOS File Fail! (" + Convert.ToString(info.CheckStatus, 16) + ")\n" + GetWinFlashReturnMessage(info.CheckStatus);
                             }
 
                             BusyIndicator_Update.IsBusy = false;
@@ -242,10 +242,10 @@ namespace IxneVex
                         // Exit code 0 is success, and 6 reports that flashing happens after
                         // shutdown; a security update takes both as success. Any other code shows
                         // its hex value and its message.
-                        BusyIndicator_Update.BusyContent = (lExitCode == 0) ? "Flash Successfully!" : ((lExitCode == 6) ? ("Flash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashReturnMessage(lExitCode)));
+                        BusyIndicator_Update.BusyContent = (lExitCode == 0) ? "Flash Successfully!" : ((lExitCode == 6) ? ("Flash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + GetWinFlashReturnMessage(lExitCode)));
                         if (IsSecurityUpdate)
                         {
-                            txt_Message.Text = (lExitCode == 0 || lExitCode == 6) ? ("Flash Successfully!\nFlash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashReturnMessage(lExitCode));
+                            txt_Message.Text = (lExitCode == 0 || lExitCode == 6) ? ("Flash Successfully!\nFlash will be started after system shutdown.") : ("Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + GetWinFlashReturnMessage(lExitCode));
                             BusyIndicator_Update.IsBusy = false;
                             System.Threading.Thread.Sleep(500);
                             if (lExitCode == 0 || lExitCode == 6)
@@ -258,7 +258,7 @@ namespace IxneVex
                         }
                         else
                         {
-                            txt_Message.Text = (lExitCode == 0) ? ("Flash Successfully!\nPlease remember to reboot the system.") : ("Flash Fail! (" + Convert.ToString(Convert.ToInt64(lExitCode), 16) + ")\n" + GetWinFlashReturnMessage(lExitCode));
+                            txt_Message.Text = (lExitCode == 0) ? ("Flash Successfully!\nPlease remember to reboot the system.") : ("Flash Fail! (" + Convert.ToString(lExitCode, 16) + ")\n" + GetWinFlashReturnMessage(lExitCode));
                             BusyIndicator_Update.IsBusy = false;
                             System.Threading.Thread.Sleep(500);
                             if (lExitCode == 0)

@@ -52,10 +52,6 @@ namespace IxneVex.Model
         /// </summary>
         private static bool UnCompressWinFlashZipToTemp()
         {
-            string strWinFlashExe = string.Empty;
-            string strExePath = string.Empty;
-
-
             if (!File.Exists(strServerMBUpdater))
             {
                 AswmEntDebug.WriteLine("UnCompressWinFlashZipToTemp:: Not found the WinFlash zip ", DebugSource.ClinetAgent);
@@ -64,9 +60,6 @@ namespace IxneVex.Model
                 // open below throws and false is returned.
                 UnPackFilesToTemp();
             }
-
-            strWinFlashExe = strServerMBUpdater.Substring(strServerMBUpdater.LastIndexOf('\\') + 1);
-            strExePath = string.Empty;
 
             try
             {
