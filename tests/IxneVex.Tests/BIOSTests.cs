@@ -8,11 +8,11 @@ using Xunit;
 
 namespace IxneVex.Tests
 {
-    public class BIOSJobTests : IDisposable
+    public class BIOSTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "IxneVexTests-" + Guid.NewGuid().ToString("N"));
 
-        public BIOSJobTests()
+        public BIOSTests()
         {
             Directory.CreateDirectory(dir);
             Common.UnPackFilesToTemp();
