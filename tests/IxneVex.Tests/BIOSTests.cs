@@ -31,7 +31,7 @@ namespace IxneVex.Tests
             return path;
         }
 
-        const string Good = "ModelName=Z11PA-D8\nVersion=0601\nReleaseDate=03/14/2024\nSystemFlag=6\n";
+        const string Good = "ModelName=BRV-SB1\nVersion=0601\nReleaseDate=03/14/2024\nSystemFlag=6\n";
 
         [Fact]
         public void StartUpUnpacksTheToolsAndCloseRemovesThem()
@@ -50,7 +50,7 @@ namespace IxneVex.Tests
             var info = new BIOS.BIOSInfo();
             Assert.True(BIOS.getBiosInfoServerMBUpdater(Capsule("good.cap", Good), ref info));
             Assert.Equal(0u, info.CheckStatus);
-            Assert.Equal("Z11PA-D8", info.ModelName);
+            Assert.Equal("BRV-SB1", info.ModelName);
             Assert.Equal("0601", info.Version);
             Assert.Equal("03/14/2024", info.ReleaseDate);
             Assert.Equal(6, info.SystemFlag);
@@ -61,7 +61,7 @@ namespace IxneVex.Tests
         public void LoadingAMalformedCapsuleGivesItsStatusAndMessage()
         {
             var info = new BIOS.BIOSInfo();
-            Assert.True(BIOS.getBiosInfoServerMBUpdater(Capsule("bad.cap", "ModelName=Z11PA-D8\nSystemFlag=x\n"), ref info));
+            Assert.True(BIOS.getBiosInfoServerMBUpdater(Capsule("bad.cap", "ModelName=BRV-SB1\nSystemFlag=x\n"), ref info));
             Assert.Equal(2u, info.CheckStatus);
             Assert.Equal("The BIOS file is not a valid capsule.", BIOS.GetWinFlashReturnMessage(info.CheckStatus));
             Assert.Equal("Unknown error.", BIOS.GetWinFlashReturnMessage(9999));
