@@ -93,15 +93,15 @@ namespace IxneVex
         /// </summary>
         private void EncoderColorDepth(string photolocation, string savePath)
         {
-            System.Drawing.Bitmap bmp1 = new System.Drawing.Bitmap(photolocation);
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(photolocation);
             System.Drawing.Imaging.ImageCodecInfo ici = GetEncoderInfo("image/bmp");
             var myEncoder = System.Drawing.Imaging.Encoder.ColorDepth;
             System.Drawing.Imaging.EncoderParameter myEncoderParameter;
             System.Drawing.Imaging.EncoderParameters myEncoderParameters = new System.Drawing.Imaging.EncoderParameters(1);
             myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, 24L);
             myEncoderParameters.Param[0] = myEncoderParameter;
-            bmp1.Save(savePath, ici, myEncoderParameters);
-            bmp1.Dispose();
+            bmp.Save(savePath, ici, myEncoderParameters);
+            bmp.Dispose();
         }
         private void ReSizeAs800600BMP(string path)
         {

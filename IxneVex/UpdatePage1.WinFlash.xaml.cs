@@ -90,9 +90,9 @@ namespace IxneVex
             // Hidden before the dialog so a previously loaded capsule cannot be flashed if the new
             // pick is cancelled or fails to parse.
             btn_FlashBIOS.Visibility = Visibility.Hidden;
-            OpenFileDialog fileDialog2 = new OpenFileDialog();
-            fileDialog2.Filter = "CAP File (*.CAP)|*.cap";
-            bool? result = fileDialog2.ShowDialog();
+            OpenFileDialog fileDialog = new OpenFileDialog();
+            fileDialog.Filter = "CAP File (*.CAP)|*.cap";
+            bool? result = fileDialog.ShowDialog();
 
             // Leftover capsules in the temp directory are removed even when the dialog is
             // cancelled.
@@ -113,7 +113,7 @@ namespace IxneVex
             if (result == true)
             {
                 BIOS.BIOSInfo info = new BIOS.BIOSInfo();
-                this.txt_Path.Text = fileDialog2.FileName;
+                this.txt_Path.Text = fileDialog.FileName;
                 BackgroundWorker bgWorker = new BackgroundWorker();
                 // Copied to a local so the worker never reads the TextBox off the UI thread.
                 string biosPath = this.txt_Path.Text;
