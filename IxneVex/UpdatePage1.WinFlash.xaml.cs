@@ -137,14 +137,14 @@ namespace IxneVex
                         if (info.SystemFlag == 6)
                         {
                             IsSecurityUpdate = true;
-                            chk_AutoRebbot.IsChecked = true;
-                            chk_AutoRebbot.IsEnabled = false;
+                            chk_AutoReboot.IsChecked = true;
+                            chk_AutoReboot.IsEnabled = false;
                             this.txt_Message.Text = "Please click the Flash button to start the BIOS Flash operation.The flash action will be started after the system shutdown.";
                         }
                         else
                         {
                             IsSecurityUpdate = false;
-                            chk_AutoRebbot.IsEnabled = true;
+                            chk_AutoReboot.IsEnabled = true;
                             this.txt_Message.Text = "Please click the Flash button to start the BIOS Flash operation.";
                         }
                         // Shown only after the capsule parses, which keeps Flash tied to a checked
@@ -210,7 +210,7 @@ namespace IxneVex
 
                     if (lExitCode == 6)
                     {
-                        if (chk_AutoRebbot.IsChecked.Value)
+                        if (chk_AutoReboot.IsChecked.Value)
                             Process.Start("ShutDown", "-s -f -t 0 -c \"Shutdown the system to complete the BIOS Flash action.\"");
                     }
                 }
@@ -222,7 +222,7 @@ namespace IxneVex
                     Thread.Sleep(500);
                     if (lExitCode == 0)
                     {
-                        if (chk_AutoRebbot.IsChecked.Value)
+                        if (chk_AutoReboot.IsChecked.Value)
                             Process.Start("ShutDown", "-r -f -t 0 -c \"Reboot the system to complete the BIOS Flash action.\"");
                     }
                 }

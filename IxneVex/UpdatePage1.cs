@@ -46,7 +46,7 @@ namespace IxneVex
             txt_Curr_ModelName.Content = "";
             txt_Curr_Version.Content = "";
             txt_Curr_ReleaseDate.Content = "";
-            chk_AutoRebbot.Visibility = Visibility.Hidden;
+            chk_AutoReboot.Visibility = Visibility.Hidden;
 
             bw.DoWork += (
                 (object o, System.ComponentModel.DoWorkEventArgs ea) =>
@@ -67,7 +67,7 @@ namespace IxneVex
                             txt_Curr_ReleaseDate.Content = biosInfo.ReleaseDate;
                             // When the running machine reports SystemFlag 6, the auto option stays
                             // hidden.
-                            chk_AutoRebbot.Visibility = (biosInfo.SystemFlag == 6) ? Visibility.Hidden : Visibility.Visible;
+                            chk_AutoReboot.Visibility = (biosInfo.SystemFlag == 6) ? Visibility.Hidden : Visibility.Visible;
                         }
                         BusyIndicator_Update.IsBusy = false;
                     }
@@ -158,9 +158,9 @@ namespace IxneVex
                                 if (info.SystemFlag == 6 )
                                 {
                                     this.IsSecurityUpdate = true;
-                                    this.chk_AutoRebbot.IsChecked = true;
-                                    this.chk_AutoRebbot.IsEnabled = false;
-                                    this.chk_AutoRebbot.Visibility = Visibility.Hidden;
+                                    this.chk_AutoReboot.IsChecked = true;
+                                    this.chk_AutoReboot.IsEnabled = false;
+                                    this.chk_AutoReboot.Visibility = Visibility.Hidden;
                                     txt_Message.Text = "Please click the Flash button to start the BIOS Flash operation.\n";
                                     txt_Message.Inlines.Add(new Run("The flash action will be started after the system shutdown.") { Foreground = new SolidColorBrush(Colors.Red), FontSize = 14, FontWeight = FontWeights.Bold });
                                 }
@@ -171,10 +171,10 @@ namespace IxneVex
                                     if (this.IsSecurityUpdate)
                                     {
                                         this.IsSecurityUpdate = false;
-                                        this.chk_AutoRebbot.IsChecked = false;
-                                        this.chk_AutoRebbot.Visibility = Visibility.Visible;
+                                        this.chk_AutoReboot.IsChecked = false;
+                                        this.chk_AutoReboot.Visibility = Visibility.Visible;
                                     }
-                                    chk_AutoRebbot.IsEnabled = true;
+                                    chk_AutoReboot.IsEnabled = true;
                                     txt_Message.Text = "Please click the Flash button to start the BIOS Flash operation.";
                                 }
 
@@ -186,8 +186,8 @@ namespace IxneVex
                                 txt_File_ModelName.Content = info.ModelName;
                                 txt_File_Version.Content = info.Version;
                                 txt_File_ReleaseDate.Content = info.ReleaseDate;
-                                chk_AutoRebbot.IsChecked = false;
-                                chk_AutoRebbot.IsEnabled = false;
+                                chk_AutoReboot.IsChecked = false;
+                                chk_AutoReboot.IsEnabled = false;
                                 // The status is shown in lowercase hex, so a status of 255 appears
                                 // as "(ff)".
                                 txt_Message.Text = "Load BIOS File Fail! (" + Convert.ToString(info.CheckStatus, 16) + ")\n" + GetWinFlashReturnMessage(info.CheckStatus);
@@ -249,7 +249,7 @@ namespace IxneVex
                             BusyIndicator_Update.IsBusy = false;
                             System.Threading.Thread.Sleep(500);
                             if (lExitCode == 0 || lExitCode == 6)
-                                if ((bool)chk_AutoRebbot.IsChecked)
+                                if ((bool)chk_AutoReboot.IsChecked)
                                 {
                                     // -s shuts down, -f forces applications closed, and -t 0 skips
                                     // the delay. The reboot branch uses -r instead.
@@ -262,7 +262,7 @@ namespace IxneVex
                             BusyIndicator_Update.IsBusy = false;
                             System.Threading.Thread.Sleep(500);
                             if (lExitCode == 0)
-                                if ((bool)chk_AutoRebbot.IsChecked)
+                                if ((bool)chk_AutoReboot.IsChecked)
                                 {
                                     Process.Start("ShutDown", "-r -f -t 0 -c \"Reboot the system to complete the BIOS Flash action.\"");
                                 }
