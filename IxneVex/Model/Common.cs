@@ -77,8 +77,6 @@ namespace IxneVex.Model
                         int size = 2048;
                         byte[] data = new byte[2048];
 
-                        string fileName = theEntry.FileName;
-
                         // Entries are written flat into the temporary folder under their own
                         // names, and FileMode.Create replaces files left from an earlier run.
                         using (FileStream streamWriter = new FileStream(dirTempDirectory.FullName + "\\" + theEntry.FileName, FileMode.Create))
